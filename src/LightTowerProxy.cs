@@ -152,14 +152,17 @@ namespace TALTALOR.PeripheralProxy
         {
             Log.WriteIfEnabled(LogCategory.Info, Name, "ToggleMute --->>>");
             // Each parameter key names a signal that is switched off, whatever the parameter's
-            // value. An unknown key throws KeyNotFoundException. This handler never posts a
-            // response.
+            // value. An unknown key throws KeyNotFoundException.
             foreach (KeyValuePair<string, Cimetrix.Value.CxValue> param in e.Request.Parameters)
             {
-                // The returned command is not awaited, so the switches are only queued when this
-                // handler logs its exit.
-                ChangeSignal(mSignalTranslation[param.Key], false);
+                ICommandResult result = ChangeSignal(mSignalTranslation[param.Key], false).WaitForCompletion();
+                if (result.Failed)
+                {
+                    ServiceLocator<INotificationClientService, NotificationClientService>.Service.PostResponse(new Response(e.Request, ResponseCode.Fail, result.ErrorCode));
+                    return;
+                }
             }
+            ServiceLocator<INotificationClientService, NotificationClientService>.Service.PostResponse(new Response(e.Request, ResponseCode.Success));
             Log.WriteIfEnabled(LogCategory.Info, Name, "ToggleMute ---<<<");
         }
 
@@ -233,7 +236,8 @@ namespace TALTALOR.PeripheralProxy
             // The status is set to Succeeded before the green signal is tried, and it is not
             // reverted when that step fails.
             mStaus = LightTowerStatus.Succeeded;
-            ret = ChangeSignal(LightTowerSignal.Green, SignalStatus.On).WaitForCompletion();
+            if (ret.Succeeded)
+                ret = ChangeSignal(LightTowerSignal.Green, SignalStatus.On).WaitForCompletion();
             if (ret.Failed)
             {
                 response = new Response(e.Request, ResponseCode.Fail, ret.ErrorCode);
@@ -253,10 +257,11 @@ namespace TALTALOR.PeripheralProxy
             Response response = null;
             var request = e.Request;
             var ret = ClearAllStatus().WaitForCompletion();
-            // Only the buzzer result is checked below. A failed clear or a failed red blink still
-            // gives Success if the buzzer step succeeds.
-            ret = ChangeSignal(LightTowerSignal.Red, SignalStatus.Blink).WaitForCompletion();
-            ret = ChangeSignal(LightTowerSignal.Buzzer1, SignalStatus.On).WaitForCompletion();
+            // The first failed step stops the alarm and fails the request.
+            if (ret.Succeeded)
+                ret = ChangeSignal(LightTowerSignal.Red, SignalStatus.Blink).WaitForCompletion();
+            if (ret.Succeeded)
+                ret = ChangeSignal(LightTowerSignal.Buzzer1, SignalStatus.On).WaitForCompletion();
             if (ret.Failed)
             {
                 response = new Response(e.Request, ResponseCode.Fail, ret.ErrorCode);
@@ -275,6 +280,9 @@ namespace TALTALOR.PeripheralProxy
         {
             Log.WriteIfEnabled(LogCategory.Info, Name, "ChangeLightTowerSignal service --->>>");
             Cimetrix.CimControlFramework.Notifications.Response response = null;
+            // All signals are cleared once, before the request's signals are set. If the clear
+            // fails, the changes are skipped and the request fails.
+            ICommandResult result = ClearAllStatus().WaitForCompletion();
             foreach (KeyValuePair<string, Cimetrix.Value.CxValue> param in e.Request.Parameters)
             {
                 // The parameter key must be one of the names in mSignalName. Any other key throws
@@ -283,10 +291,6 @@ namespace TALTALOR.PeripheralProxy
                 // The cast requires the parameter to hold a short. A boxed value of another type
                 // throws InvalidCastException, and nothing in this handler catches it.
                 var enabled = (short)param.Value.GetValue();
-                // Every signal in the request first clears all signals, so a request naming
-                // several keys leaves only the last one set. If the clear fails, the change is
-                // skipped and the request fails.
-                ICommandResult result = ClearAllStatus().WaitForCompletion();
                 // Wire value 1 means On, 0 means Off and 2 means Blink. Any other value falls to
                 // Off, so the On set here is never the final value.
                 SignalStatus value = SignalStatus.On;
@@ -355,13 +359,13 @@ namespace TALTALOR.PeripheralProxy
                 if (!isUICall && !IsAutoMode())
                     return CommandResults.Succeeded;
 
-                // The hardware result is not checked before the variable is written, so the
-                // variable shows the requested state even when the stage fails.
+                // The variable is written only when the stage succeeded.
                 result = mWaferStage.LightTowerChangeSignal(signal, state ? SignalStatus.On : SignalStatus.Off).WaitForCompletion();
 
                 // mSignalMapping must hold an entry for every signal. A missing key throws and is
                 // reported as 17001.
-                ServiceLocator<IDataClientService, DataClientService>.Service.SetVariable(mSignalMapping[signal], state ? (short)1 : (short)0);
+                if (result.Succeeded)
+                    ServiceLocator<IDataClientService, DataClientService>.Service.SetVariable(mSignalMapping[signal], state ? (short)1 : (short)0);
             }
             catch (Exception ex)
             {
@@ -383,9 +387,9 @@ namespace TALTALOR.PeripheralProxy
 
                 result = mWaferStage.LightTowerChangeSignal(signal, state).WaitForCompletion();
 
-                // Blink is published as 1, the same as On, so the variable cannot tell the two
-                // apart.
-                ServiceLocator<IDataClientService, DataClientService>.Service.SetVariable(mSignalMapping[signal], state == SignalStatus.On || state == SignalStatus.Blink ? (short)1 : (short)0);
+                // Published as the request's wire values: Off 0, On 1, Blink 2.
+                if (result.Succeeded)
+                    ServiceLocator<IDataClientService, DataClientService>.Service.SetVariable(mSignalMapping[signal], (short)state);
             }
             catch (Exception ex)
             {
@@ -395,13 +399,21 @@ namespace TALTALOR.PeripheralProxy
             return result;
         }
 
-        /// <summary>
-        /// Connect does no work and always succeeds. The connected flag is never set here.
-        /// </summary>
         private ICommandResult PerformConnectServer()
         {
             Log.WriteIfEnabled(LogCategory.Info, Name, "PerformConnectServer --->>>");
             ICommandResult result = CommandResults.Succeeded;
+            try
+            {
+                // The completion event fires only after the connected flag is set.
+                ServiceLocator<IDataClientService, DataClientService>.Service.SetVariable(mIsConnected, true);
+                ServiceLocator<IDataClientService, DataClientService>.Service.TriggerEvent(mOperateCompleted, null);
+            }
+            catch (Exception ex)
+            {
+                Log.WriteExceptionCatch(Name, ex);
+                result = CommandResults.Failed(17002.ToString());
+            }
             Log.WriteIfEnabled(LogCategory.Info, Name, "PerformConnectServer ---<<<");
             return result;
         }
