@@ -21,7 +21,7 @@ namespace TALTALOR.Common.Base
 
     public static class Global
     {
-        public static ComponentsInfo ComponentsConfig { get; set; } = new ComponentsInfo();
+        public static ComponentsInfo ComponentsConfig { get; } = new ComponentsInfo();
     }
 
     public static class ObjCreator
