@@ -281,7 +281,7 @@ namespace TALTALOR.PeripheralProxy
             Log.WriteIfEnabled(LogCategory.Info, Name, "ChangeLightTowerSignal service --->>>");
             Cimetrix.CimControlFramework.Notifications.Response response = null;
             // All signals are cleared once, before the request's signals are set. If the clear
-            // fails, the changes are skipped and the request fails.
+            // fails, the request fails at its first signal and nothing is changed.
             ICommandResult result = ClearAllStatus().WaitForCompletion();
             foreach (KeyValuePair<string, Cimetrix.Value.CxValue> param in e.Request.Parameters)
             {
