@@ -229,8 +229,8 @@ namespace TALTALOR.PeripheralProxy
             Log.WriteIfEnabled(LogCategory.Info, Name, "ClearAlarm service --->>>");
             Response response = null;
             var request = e.Request;
-            // Framework alarms are cleared before the tower, so the tower goes back to green even
-            // when the clear or green step fails afterwards.
+            // Framework alarms are cleared before the tower, so they stay cleared even when the
+            // clear or green step fails afterwards.
             ExceptionInfo.ClearAllAlarm();
             var ret = ClearAllStatus().WaitForCompletion();
             // The status is set to Succeeded before the green signal is tried, and it is not
@@ -486,7 +486,7 @@ namespace TALTALOR.PeripheralProxy
             try
             {
                 if (IsAutoMode())
-                    mWaferStage.LightTowerClearAlarm().WaitForCompletion();
+                    result = mWaferStage.LightTowerClearAlarm().WaitForCompletion();
             }
             catch (Exception ex)
             {
