@@ -116,7 +116,6 @@ namespace TALTALOR.PeripheralProxy
         {
             Log.WriteIfEnabled(LogCategory.Info, Name, "Initialize --->>>");
             Response response = null;
-            var request = e.Request;
             ICommandResult result = this.Initialize().WaitForCompletion();
             if (result.Failed)
             {
@@ -170,7 +169,6 @@ namespace TALTALOR.PeripheralProxy
         {
             Log.WriteIfEnabled(LogCategory.Info, Name, "ChangeMode --->>>");
             Response response = null;
-            var request = e.Request;
             ICommandResult result = this.ChangeMode().WaitForCompletion();
             if (result.Failed)
             {
@@ -190,7 +188,6 @@ namespace TALTALOR.PeripheralProxy
         {
             Log.Write(LogCategory.Info, Name, "DisconnectServer serivice --->>>");
             Response response = null;
-            var request = e.Request;
             ICommandResult result = this.DisconnectServer().WaitForCompletion();
             if (result.Failed)
             {
@@ -209,7 +206,6 @@ namespace TALTALOR.PeripheralProxy
         {
             Log.Write(LogCategory.Info, Name, "ConnectServer serivice --->>>");
             Response response = null;
-            var request = e.Request;
             ICommandResult result = this.ConnectServer().WaitForCompletion();
             if (result.Failed)
             {
@@ -228,7 +224,6 @@ namespace TALTALOR.PeripheralProxy
         {
             Log.WriteIfEnabled(LogCategory.Info, Name, "ClearAlarm service --->>>");
             Response response = null;
-            var request = e.Request;
             // Framework alarms are cleared before the tower, so they stay cleared even when the
             // clear or green step fails afterwards.
             ExceptionInfo.ClearAllAlarm();
@@ -255,7 +250,6 @@ namespace TALTALOR.PeripheralProxy
         {
             Log.WriteIfEnabled(LogCategory.Info, Name, "SetAlarm service --->>>");
             Response response = null;
-            var request = e.Request;
             var ret = ClearAllStatus().WaitForCompletion();
             // The first failed step stops the alarm and fails the request.
             if (ret.Succeeded)
