@@ -9,6 +9,7 @@ using TALTALOR.Common.Base;
 using TALTALOR.Common.Logging;
 using TALTALOR.Common.Equipment;
 using Cimetrix.Library;
+using Cimetrix.Value;
 using TALTALOR.Common.ErrorHandling;
 
 namespace TALTALOR.PeripheralProxy
@@ -54,14 +55,14 @@ namespace TALTALOR.PeripheralProxy
                     }
                     if (mCreateNewDriverObject)
                     {
-                        mLightTowerDriver = (LightTowerInterface)(ObjCreator.CreateObject(className));
+                        mLightTowerDriver = (LightTowerInterface)ObjCreator.CreateObject(className);
                         this.mCreateNewDriverObject = false;
                     }
                     else
                     {
                         if (mLightTowerDriver == null)
                         {
-                            mLightTowerDriver = (LightTowerInterface)(ObjCreator.CreateObject(className));
+                            mLightTowerDriver = (LightTowerInterface)ObjCreator.CreateObject(className);
                         }
                     }
                 }
@@ -140,7 +141,7 @@ namespace TALTALOR.PeripheralProxy
                 var result = this.PerformConnectServer();
                 if (result.Failed)
                 {
-                    return (CommandResults.Failed(result.ErrorCode));
+                    return CommandResults.Failed(result.ErrorCode);
                 }
             }
             SetModuleState(CustomModuleState.Standby);
@@ -152,7 +153,7 @@ namespace TALTALOR.PeripheralProxy
             Log.WriteIfEnabled(LogCategory.Info, Name, "ToggleMute --->>>");
             // Each parameter key names a signal that is switched off, whatever the parameter's
             // value. An unknown key throws KeyNotFoundException.
-            foreach (KeyValuePair<string, Cimetrix.Value.CxValue> param in e.Request.Parameters)
+            foreach (KeyValuePair<string, CxValue> param in e.Request.Parameters)
             {
                 ICommandResult result = ChangeSignal(mSignalTranslation[param.Key], false).WaitForCompletion();
                 if (result.Failed)
@@ -273,11 +274,11 @@ namespace TALTALOR.PeripheralProxy
         void ChangeLightTowerSignal(object sender, RequestPostedEventArgs e)
         {
             Log.WriteIfEnabled(LogCategory.Info, Name, "ChangeLightTowerSignal service --->>>");
-            Cimetrix.CimControlFramework.Notifications.Response response = null;
+            Response response = null;
             // All signals are cleared once, before the request's signals are set. If the clear
             // fails, the request fails at its first signal and nothing is changed.
             ICommandResult result = ClearAllStatus().WaitForCompletion();
-            foreach (KeyValuePair<string, Cimetrix.Value.CxValue> param in e.Request.Parameters)
+            foreach (KeyValuePair<string, CxValue> param in e.Request.Parameters)
             {
                 // The parameter key must be one of the names in mSignalName. Any other key throws
                 // KeyNotFoundException before a response is posted.
@@ -524,7 +525,7 @@ namespace TALTALOR.PeripheralProxy
 
             return base.PerformSetOperatingMode(state);
         }
-        public override ICommandProxy AlarmSet(Cimetrix.CimControlFramework.Alarms.INotificationAlarm alarm)
+        public override ICommandProxy AlarmSet(INotificationAlarm alarm)
         {
             return EnqueueCommand(() => PerformAlarmSet(alarm), "AlarmSet");
         }
