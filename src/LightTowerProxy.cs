@@ -437,8 +437,8 @@ namespace TALTALOR.PeripheralProxy
             Log.WriteIfEnabled(LogCategory.Info, Name, "PerformPerformChangeMode --->>>");
             // mMode toggles between Valid and Invalid. Any value other than Invalid counts as
             // Valid and flips to Invalid.
-            short Mode = (short)mMode.Value;
-            if (Mode == (short)ValableStatus.Invalid)
+            short mode = (short)mMode.Value;
+            if (mode == (short)ValableStatus.Invalid)
             {
                 mMode.Value = (short)ValableStatus.Valid;
                 // The wafer stage keeps its own copy of the mode, which must be updated together
